@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using EntityStates.Commando.CommandoWeapon;
 using RoR2.Projectile;
+using EntityStates;
 
 namespace Teemo
 {
