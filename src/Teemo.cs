@@ -11,6 +11,7 @@ using RoR2.UI;
 using RoR2.Projectile;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -1303,6 +1304,11 @@ namespace Teemo
             CharacterModel component = gameObject.GetComponent<CharacterModel>();
             ItemDisplayRuleSet itemDisplayRuleSet = ((Component)Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<ModelLocator>()
                 .modelTransform).GetComponent<CharacterModel>().itemDisplayRuleSet;
+            // LoadDisplay reads the game's display prefabs by lower-case name, so they are cached
+            // from the rule set before its groups are replaced below.
+            foreach (ItemDisplayRuleSet.NamedRuleGroup group in itemDisplayRuleSet.namedItemRuleGroups.Concat(itemDisplayRuleSet.namedEquipmentRuleGroups))
+                foreach (ItemDisplayRule rule in group.displayRuleGroup.rules)
+                    if (rule.followerPrefab) itemDisplayPrefabs[rule.followerPrefab.name.ToLower()] = rule.followerPrefab;
             list = new List<ItemDisplayRuleSet.NamedRuleGroup>();
             list2 = new List<ItemDisplayRuleSet.NamedRuleGroup>();
             list2.Add(new ItemDisplayRuleSet.NamedRuleGroup
