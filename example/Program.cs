@@ -39,13 +39,18 @@ public static class Host
         return Loadouts.SurvivorDefs.Last();
     }
 
-    /// <summary>Spawns a body of the survivor that this peer controls, at the given level.</summary>
-    public static CharacterBody Spawn(SurvivorDef survivor, int level)
+    /// <summary>
+    /// Spawns a body of the survivor that this peer controls, at the given level, in the skin the
+    /// player picked, which its model applies as the body starts, as in the game.
+    /// </summary>
+    public static CharacterBody Spawn(SurvivorDef survivor, int level, uint skinIndex = 0)
     {
-        GameObject body = Object.Instantiate(survivor.bodyPrefab);
+        CharacterBody body = Object.Instantiate(survivor.bodyPrefab).GetComponent<CharacterBody>();
         body.GetComponent<NetworkIdentity>().hasAuthority = true;
-        body.GetComponent<CharacterBody>().level = level;
-        return body.GetComponent<CharacterBody>();
+        body.level = level;
+        body.skinIndex = skinIndex;
+        body.GetComponent<ModelLocator>().modelTransform.GetComponent<ModelSkinController>().ApplySkin((int)body.skinIndex);
+        return body;
     }
 
     /// <summary>Runs the skill's activation state on its machine, with its button held for the primary, until the machine is back in its main state.</summary>
@@ -126,8 +131,6 @@ public static class Host
         int levelAt = Array.IndexOf(args, "--level");
         int level = levelAt >= 0 && levelAt + 1 < args.Length && int.TryParse(args[levelAt + 1], out int parsed) ? parsed : 1;
         CharacterBody body = Spawn(survivor, level);
-        CharacterModel model = body.GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>();
-        SkillLocator bodySkills = body.GetComponent<SkillLocator>();
         Console.WriteLine($"Spawned {body.name} at level {level}: {Stats(body)}");
 
         for (int i = 0; i < args.Length; i++)
@@ -141,13 +144,14 @@ public static class Host
             else if (argument == "skin" && int.TryParse(value, out int skinIndex) && skinIndex >= 0 && skinIndex < skinController.skins.Length)
             {
                 i++;
-                model.GetComponent<ModelSkinController>().ApplySkin(skinIndex);
+                body = Spawn(survivor, level, (uint)skinIndex);
                 SkinDef skin = skinController.skins[skinIndex];
-                var renderer = (SkinnedMeshRenderer)model.baseRendererInfos[0].renderer;
-                Console.WriteLine($"Skin {skinIndex}: {Text(skin.nameToken)}, icon {skin.icon.name}, texture {renderer.sharedMaterial.GetTexture("_MainTex").name}, mesh {renderer.sharedMesh.name}");
+                var renderer = (SkinnedMeshRenderer)body.GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>().baseRendererInfos[0].renderer;
+                Console.WriteLine($"Skin {skinIndex}: {Text(skin.nameToken)}, icon {skin.icon.name}, texture {renderer.sharedMaterial.GetTexture("_MainTex").name}, mesh {renderer.sharedMesh.name} (a body spawned anew in it)");
             }
             else if (argument == "primary" || argument == "secondary" || argument == "utility" || argument == "special")
             {
+                SkillLocator bodySkills = body.GetComponent<SkillLocator>();
                 GenericSkill skill = argument == "primary" ? bodySkills.primary : argument == "secondary" ? bodySkills.secondary
                     : argument == "utility" ? bodySkills.utility : bodySkills.special;
                 PrintRun(argument, body, RunSkill(body, skill));

@@ -112,14 +112,12 @@ public class PluginTests
     }
 
     [Fact]
-    public void A_skin_gives_the_spawned_body_its_texture_and_mesh_and_leaves_the_prefab()
+    public void A_picked_skin_gives_the_spawned_body_its_texture_and_mesh_and_leaves_the_prefab()
     {
         SurvivorDef survivor = Game.Load();
-        CharacterBody astronaut = Host.Spawn(survivor, 1);
-        CharacterBody recon = Host.Spawn(survivor, 1);
 
-        Game.Model(astronaut).GetComponent<ModelSkinController>().ApplySkin(4);
-        Game.Model(recon).GetComponent<ModelSkinController>().ApplySkin(2);
+        CharacterBody astronaut = Host.Spawn(survivor, 1, 4);
+        CharacterBody recon = Host.Spawn(survivor, 1, 2);
 
         SkinnedMeshRenderer astronautRenderer = Game.Renderer(Game.Model(astronaut).gameObject);
         Assert.Same(astronautRenderer, Game.Model(astronaut).baseRendererInfos[0].renderer);
