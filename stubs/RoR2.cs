@@ -479,22 +479,11 @@ namespace RoR2
             public Mesh mesh;
         }
 
-        public struct GameObjectActivation
-        {
-            public GameObject gameObject;
-            public bool shouldActivate;
-        }
+        public struct GameObjectActivation { }
 
-        public struct ProjectileGhostReplacement
-        {
-            public GameObject projectilePrefab, projectileGhostReplacementPrefab;
-        }
+        public struct ProjectileGhostReplacement { }
 
-        public struct MinionSkinReplacement
-        {
-            public GameObject minionBodyPrefab;
-            public SkinDef minionSkin;
-        }
+        public struct MinionSkinReplacement { }
 
         public SkinDef[] baseSkins;
         public Sprite icon;
