@@ -49,7 +49,7 @@ public static class Host
         body.GetComponent<NetworkIdentity>().hasAuthority = true;
         body.level = level;
         body.skinIndex = skinIndex;
-        body.GetComponent<ModelLocator>().modelTransform.GetComponent<ModelSkinController>().ApplySkin((int)body.skinIndex);
+        OnModel<ModelSkinController>(body).ApplySkin((int)body.skinIndex);
         return body;
     }
 
@@ -59,7 +59,7 @@ public static class Host
         SkillDef skillDef = skill.skillFamily.variants[0].skillDef;
         EntityStateMachine machine = EntityStateMachine.FindByCustomName(body.gameObject, skillDef.activationStateMachineName);
         InputBankTest inputBank = body.GetComponent<InputBankTest>();
-        Animator animator = body.GetComponent<ModelLocator>().modelTransform.GetComponent<Animator>();
+        Animator animator = OnModel<Animator>(body);
         int bullets = BulletAttack.fired.Count, projectiles = ProjectileManager.instance.fired.Count, buffs = body.timedBuffs.Count,
             sounds = AkSoundEngine.posted.Count, animations = animator.log.Count;
         inputBank.skill1.down = skill == body.GetComponent<SkillLocator>().primary;
@@ -84,7 +84,7 @@ public static class Host
     /// <summary>Shows the equipment's displays on the body and ends the frame; returns the displays shown.</summary>
     public static List<GameObject> Equip(CharacterBody body, string equipmentName)
     {
-        CharacterModel model = body.GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>();
+        CharacterModel model = OnModel<CharacterModel>(body);
         model.SetEquipmentDisplay(equipmentName);
         Object.EndFrame();
         return model.equipmentDisplays;
@@ -97,6 +97,9 @@ public static class Host
         master.teamIndex = TeamIndex.Monster;
         return master.SpawnBody(Vector3.zero, Quaternion.identity);
     }
+
+    /// <summary>The component of that type on the body's model.</summary>
+    public static T OnModel<T>(Component body) => body.GetComponent<ModelLocator>().modelTransform.GetComponent<T>();
 
     private static string Text(string token) => Languages.Tokens.TryGetValue(token, out string text) ? text : token;
 
@@ -113,7 +116,7 @@ public static class Host
         GameObject prefab = survivor.bodyPrefab;
         CharacterBody prefabBody = prefab.GetComponent<CharacterBody>();
         SkillLocator skills = prefab.GetComponent<SkillLocator>();
-        ModelSkinController skinController = prefab.GetComponent<ModelLocator>().modelTransform.GetComponent<ModelSkinController>();
+        ModelSkinController skinController = OnModel<ModelSkinController>(prefabBody);
 
         Console.WriteLine($"{Text(survivor.cachedName)}: {Text(prefabBody.subtitleNameToken)}");
         Console.WriteLine(Text(survivor.descriptionToken).Trim());
@@ -146,7 +149,7 @@ public static class Host
                 i++;
                 body = Spawn(survivor, level, (uint)skinIndex);
                 SkinDef skin = skinController.skins[skinIndex];
-                var renderer = (SkinnedMeshRenderer)body.GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>().baseRendererInfos[0].renderer;
+                var renderer = (SkinnedMeshRenderer)OnModel<CharacterModel>(body).baseRendererInfos[0].renderer;
                 Console.WriteLine($"Skin {skinIndex}: {Text(skin.nameToken)}, icon {skin.icon.name}, texture {renderer.sharedMaterial.GetTexture("_MainTex").name}, mesh {renderer.sharedMesh.name} (a body spawned anew in it)");
             }
             else if (argument == "primary" || argument == "secondary" || argument == "utility" || argument == "special")

@@ -27,8 +27,4 @@ static class Game
         Prepare(config);
         return Host.Load();
     }
-
-    public static CharacterModel Model(CharacterBody body) => body.GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>();
-
-    public static SkinnedMeshRenderer Renderer(GameObject model) => model.GetComponentInChildren<SkinnedMeshRenderer>();
 }

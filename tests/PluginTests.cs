@@ -119,16 +119,16 @@ public class PluginTests
         CharacterBody astronaut = Host.Spawn(survivor, 1, 4);
         CharacterBody recon = Host.Spawn(survivor, 1, 2);
 
-        SkinnedMeshRenderer astronautRenderer = Game.Renderer(Game.Model(astronaut).gameObject);
-        Assert.Same(astronautRenderer, Game.Model(astronaut).baseRendererInfos[0].renderer);
+        SkinnedMeshRenderer astronautRenderer = Host.OnModel<SkinnedMeshRenderer>(astronaut);
+        Assert.Same(astronautRenderer, Host.OnModel<CharacterModel>(astronaut).baseRendererInfos[0].renderer);
         Assert.Equal("skin04", astronautRenderer.sharedMesh.name);
         Assert.Equal("skin04", astronautRenderer.sharedMaterial.GetTexture("_MainTex").name);
-        SkinnedMeshRenderer reconRenderer = Game.Renderer(Game.Model(recon).gameObject);
+        SkinnedMeshRenderer reconRenderer = Host.OnModel<SkinnedMeshRenderer>(recon);
         Assert.Equal("teemo", reconRenderer.sharedMesh.name);
         Assert.Equal("skin02", reconRenderer.sharedMaterial.GetTexture("_MainTex").name);
-        GameObject prefabModel = survivor.bodyPrefab.GetComponent<ModelLocator>().modelTransform.gameObject;
-        Assert.Equal("teemo", Game.Renderer(prefabModel).sharedMesh.name);
-        Assert.Equal("teemomat", Game.Model(survivor.bodyPrefab.GetComponent<CharacterBody>()).baseRendererInfos[0].defaultMaterial.GetTexture("_MainTex").name);
+        CharacterBody prefab = survivor.bodyPrefab.GetComponent<CharacterBody>();
+        Assert.Equal("teemo", Host.OnModel<SkinnedMeshRenderer>(prefab).sharedMesh.name);
+        Assert.Equal("teemomat", Host.OnModel<CharacterModel>(prefab).baseRendererInfos[0].defaultMaterial.GetTexture("_MainTex").name);
     }
 
     [Fact]
@@ -149,7 +149,7 @@ public class PluginTests
     public void Equipment_shows_its_display_under_the_muzzle_and_an_unknown_one_shows_none()
     {
         CharacterBody body = Host.Spawn(Game.Load(), 1);
-        Transform muzzle = Game.Model(body).GetComponent<ChildLocator>().FindChild("Muzzle");
+        Transform muzzle = Host.OnModel<ChildLocator>(body).FindChild("Muzzle");
 
         GameObject wings = Assert.Single(Host.Equip(body, "Jetpack"));
         Assert.Equal("DisplayBugWings(Clone)", wings.name);
