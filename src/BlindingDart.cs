@@ -17,7 +17,7 @@ namespace Teemo
         public override void OnEnter()
         {
             base.OnEnter();
-            this.duration = this.baseDuration * this.attackSpeedStat;
+            this.duration = this.baseDuration / this.attackSpeedStat;
             this.muzzleString = "Muzzle";
             animator = GetModelAnimator();
             // Raised here and cleared in OnExit, so the animator flag lasts exactly as long as

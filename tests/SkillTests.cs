@@ -29,7 +29,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void The_secondary_fires_one_slowing_spore_dart()
+    public void The_secondary_fires_one_slowing_spore_dart_and_leaves_as_attack_speed_allows()
     {
         CharacterBody body = Spawn();
 
@@ -41,6 +41,7 @@ public class SkillTests
         Assert.Equal(DamageType.SlowOnHit, dart.GetComponent<ProjectileDamage>().damageType);
         Assert.Same(body.gameObject, dart.GetComponent<ProjectileController>().owner);
         Assert.True(run.returnedToMain);
+        Assert.InRange(run.state.fixedAge, 0.3f / body.attackSpeed, 0.3f / body.attackSpeed + 0.02f);
     }
 
     [Fact]
