@@ -1302,8 +1302,8 @@ namespace Teemo
             // This is the model object that holds the CharacterModel created in CreatePrefab.
             GameObject gameObject = ((Component)teemo.GetComponentInChildren<ModelLocator>().modelTransform).gameObject;
             CharacterModel component = gameObject.GetComponent<CharacterModel>();
-            ItemDisplayRuleSet itemDisplayRuleSet = ((Component)Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<ModelLocator>()
-                .modelTransform).GetComponent<CharacterModel>().itemDisplayRuleSet;
+            ItemDisplayRuleSet itemDisplayRuleSet = UnityEngine.Object.Instantiate<ItemDisplayRuleSet>(((Component)Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<ModelLocator>()
+                .modelTransform).GetComponent<CharacterModel>().itemDisplayRuleSet);
             // LoadDisplay reads the game's display prefabs by lower-case name, so they are cached
             // from the rule set before its groups are replaced below.
             foreach (ItemDisplayRuleSet.NamedRuleGroup group in itemDisplayRuleSet.namedItemRuleGroups.Concat(itemDisplayRuleSet.namedEquipmentRuleGroups))
@@ -1357,9 +1357,8 @@ namespace Teemo
             // equipment groups in list2 apply.
             ItemDisplayRuleSet.NamedRuleGroup[] value = list.ToArray();
             ItemDisplayRuleSet.NamedRuleGroup[] value2 = list2.ToArray();
-            // These fields are not public, so they are written by reflection. The rule set came
-            // from the loaded CommandoBody asset, so these writes change that object itself rather
-            // than a copy.
+            // These fields are not public, so they are written by reflection. The rule set is a
+            // copy of the loaded CommandoBody asset's, so these writes leave that asset's own.
             typeof(ItemDisplayRuleSet).GetField("namedItemRuleGroups", bindingAttr).SetValue(itemDisplayRuleSet, value);
             typeof(ItemDisplayRuleSet).GetField("namedEquipmentRuleGroups", bindingAttr).SetValue(itemDisplayRuleSet, value2);
             component.itemDisplayRuleSet = itemDisplayRuleSet;

@@ -146,7 +146,7 @@ public class PluginTests
     }
 
     [Fact]
-    public void Equipment_shows_its_display_under_the_muzzle_and_an_unknown_one_shows_none()
+    public void Equipment_shows_its_display_under_the_muzzle_an_unknown_one_shows_none_and_the_game_body_keeps_its_own()
     {
         CharacterBody body = Host.Spawn(Game.Load(), 1);
         Transform muzzle = Host.OnModel<ChildLocator>(body).FindChild("Muzzle");
@@ -160,5 +160,7 @@ public class PluginTests
         Assert.Same(gat.transform, Assert.Single(muzzle.Cast<Transform>()));
         Assert.Empty(Host.Equip(body, "Nothing"));
         Assert.Empty(muzzle.Cast<Transform>());
+        ItemDisplayRuleSet commando = Host.OnModel<CharacterModel>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").transform).itemDisplayRuleSet;
+        Assert.Equal("Chest", Assert.Single(commando.FindEquipmentDisplayRuleGroup("Jetpack").rules).childName);
     }
 }
