@@ -409,15 +409,15 @@ namespace Teemo
 
             // RendererInfo is a struct, so copying the array gives value copies. Replacing
             // defaultMaterial in the copy leaves the model's baseRendererInfos untouched.
-            CharacterModel.RendererInfo[] bruh = mainSkin.RendererInfos;
-            CharacterModel.RendererInfo[] teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            Material mat0 = teemooday[0].defaultMaterial;
+            CharacterModel.RendererInfo[] defaultRendererInfos = mainSkin.RendererInfos;
+            CharacterModel.RendererInfo[] skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            Material mat0 = skinRendererInfos[0].defaultMaterial;
             // Unity objects convert to bool as "exists and is not destroyed", so this is false
             // when the default skin has no material. The result is computed once here and reused
             // by every later skin block.
-            bool el_mat0 = mat0;
-            if (el_mat0)
+            bool hasDefaultMaterial = mat0;
+            if (hasDefaultMaterial)
             {
                 // The material is cloned from the Commando body's material so the skin uses the
                 // game's own shader properties (_Color, _MainTex, _EmColor, _EmPower,
@@ -428,9 +428,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            mainSkin.RendererInfos = teemooday;
+            mainSkin.RendererInfos = skinRendererInfos;
 
             SkinDef mastery = Loadouts.CreateNewSkinDef(mainSkin);
 
@@ -462,13 +462,13 @@ namespace Teemo
 
             // Each skin starts again from the default skin's renderer infos and copies them, so no
             // two skins share one array or write into each other's material slot.
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
             // This reuses the check made for the default skin rather than testing this skin's
             // material.
-            if (el_mat0)
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -476,9 +476,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin1.RendererInfos = teemooday;
+            cloneSkin1.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef1 = Loadouts.CreateNewSkinDef(cloneSkin1);
 
@@ -501,11 +501,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -513,9 +513,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin2.RendererInfos = teemooday;
+            cloneSkin2.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef2 = Loadouts.CreateNewSkinDef(cloneSkin2);
 
@@ -538,11 +538,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -550,9 +550,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin3.RendererInfos = teemooday;
+            cloneSkin3.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef3 = Loadouts.CreateNewSkinDef(cloneSkin3);
 
@@ -582,11 +582,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -594,9 +594,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin4.RendererInfos = teemooday;
+            cloneSkin4.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef4 = Loadouts.CreateNewSkinDef(cloneSkin4);
 
@@ -626,11 +626,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -638,9 +638,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin5.RendererInfos = teemooday;
+            cloneSkin5.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef5 = Loadouts.CreateNewSkinDef(cloneSkin5);
 
@@ -670,11 +670,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -682,9 +682,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin6.RendererInfos = teemooday;
+            cloneSkin6.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef6 = Loadouts.CreateNewSkinDef(cloneSkin6);
 
@@ -714,11 +714,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -726,9 +726,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin7.RendererInfos = teemooday;
+            cloneSkin7.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef7 = Loadouts.CreateNewSkinDef(cloneSkin7);
 
@@ -758,11 +758,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -770,9 +770,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin8.RendererInfos = teemooday;
+            cloneSkin8.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef8 = Loadouts.CreateNewSkinDef(cloneSkin8);
 
@@ -802,11 +802,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -814,9 +814,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin9.RendererInfos = teemooday;
+            cloneSkin9.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef9 = Loadouts.CreateNewSkinDef(cloneSkin9);
 
@@ -846,11 +846,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -858,9 +858,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin10.RendererInfos = teemooday;
+            cloneSkin10.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef10 = Loadouts.CreateNewSkinDef(cloneSkin10);
 
@@ -890,11 +890,11 @@ namespace Teemo
                 UnlockableName = ""
             };
 
-            bruh = mainSkin.RendererInfos;
-            teemooday = new CharacterModel.RendererInfo[bruh.Length];
-            bruh.CopyTo(teemooday, 0);
-            mat0 = teemooday[0].defaultMaterial;
-            if (el_mat0)
+            defaultRendererInfos = mainSkin.RendererInfos;
+            skinRendererInfos = new CharacterModel.RendererInfo[defaultRendererInfos.Length];
+            defaultRendererInfos.CopyTo(skinRendererInfos, 0);
+            mat0 = skinRendererInfos[0].defaultMaterial;
+            if (hasDefaultMaterial)
             {
                 mat0 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
                 mat0.SetColor("_Color", Color.white);
@@ -902,9 +902,9 @@ namespace Teemo
                 mat0.SetColor("_EmColor", Color.black);
                 mat0.SetFloat("_EmPower", 0f);
                 mat0.SetFloat("_NormalStrength", 1f);
-                teemooday[0].defaultMaterial = mat0;
+                skinRendererInfos[0].defaultMaterial = mat0;
             }
-            cloneSkin11.RendererInfos = teemooday;
+            cloneSkin11.RendererInfos = skinRendererInfos;
 
             SkinDef cloneSkinDef11 = Loadouts.CreateNewSkinDef(cloneSkin11);
 
