@@ -357,15 +357,15 @@ namespace Teemo
 
 
             // This is the same object as model, reached through the ModelLocator set above.
-            GameObject masterySkinsManager = characterPrefab.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
-            CharacterModel masterySkinsCharacterModel = masterySkinsManager.GetComponent<CharacterModel>();
+            GameObject skinModel = characterPrefab.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
+            CharacterModel skinCharacterModel = skinModel.GetComponent<CharacterModel>();
 
             // Find skinndmeshrenderer
-            ModelSkinController skinController = masterySkinsManager.AddComponent<ModelSkinController>();
-            ChildLocator skinnedChildLocator = masterySkinsManager.GetComponent<ChildLocator>();
+            ModelSkinController skinController = skinModel.AddComponent<ModelSkinController>();
+            ChildLocator skinnedChildLocator = skinModel.GetComponent<ChildLocator>();
             // This reads back the renderer stored by reflection above. Every skin's mesh
             // replacement targets it.
-            SkinnedMeshRenderer mainRenderer = EnigmaticThunder.Util.Reflection.GetFieldValue<SkinnedMeshRenderer>(masterySkinsCharacterModel, "mainSkinnedMeshRenderer");
+            SkinnedMeshRenderer mainRenderer = EnigmaticThunder.Util.Reflection.GetFieldValue<SkinnedMeshRenderer>(skinCharacterModel, "mainSkinnedMeshRenderer");
 
             // Generate Skins
             Languages.Add("TEEEMOBODY_DEFAULT_SKIN_NAME", "Default");
@@ -400,9 +400,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -432,7 +432,7 @@ namespace Teemo
             }
             mainSkin.RendererInfos = skinRendererInfos;
 
-            SkinDef mastery = Loadouts.CreateNewSkinDef(mainSkin);
+            SkinDef mainSkinDef = Loadouts.CreateNewSkinDef(mainSkin);
 
             var cloneSkin1 = new SkinDefInfo
             {
@@ -453,9 +453,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN1_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN1_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -494,9 +494,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN02_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN02_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -531,9 +531,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN03_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN03_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -575,9 +575,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN04_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN04_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -619,9 +619,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN05_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN05_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -663,9 +663,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN06_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN06_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -707,9 +707,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN07_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN07_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -751,9 +751,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN08_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN08_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -795,9 +795,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN09_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN09_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -839,9 +839,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN10_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN10_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -883,9 +883,9 @@ namespace Teemo
                 Name = "TEEEMOBODY_DEFAULT_SKIN11_NAME",
                 NameToken = "TEEEMOBODY_DEFAULT_SKIN11_NAME",
 
-                RendererInfos = masterySkinsCharacterModel.baseRendererInfos,
+                RendererInfos = skinCharacterModel.baseRendererInfos,
 
-                RootObject = masterySkinsManager,
+                RootObject = skinModel,
 
                 UnlockableName = ""
             };
@@ -910,7 +910,7 @@ namespace Teemo
 
             // The array order is the skin index. Entry 0 is the default skin and matches skinIndex
             // 0 set on the body.
-            skinController.skins = new SkinDef[] { mastery, cloneSkinDef1, cloneSkinDef2, cloneSkinDef3, cloneSkinDef4, cloneSkinDef5, cloneSkinDef6, cloneSkinDef7, cloneSkinDef8, cloneSkinDef9, cloneSkinDef10, cloneSkinDef11 };
+            skinController.skins = new SkinDef[] { mainSkinDef, cloneSkinDef1, cloneSkinDef2, cloneSkinDef3, cloneSkinDef4, cloneSkinDef5, cloneSkinDef6, cloneSkinDef7, cloneSkinDef8, cloneSkinDef9, cloneSkinDef10, cloneSkinDef11 };
 
             TeamComponent team = null;
 
