@@ -1298,12 +1298,11 @@ namespace Teemo
 
         public static void RegisterDisplays()
         {
-            GameObject teemo = characterPrefab;
             // This is the model object that holds the CharacterModel created in CreatePrefab.
-            GameObject gameObject = ((Component)teemo.GetComponentInChildren<ModelLocator>().modelTransform).gameObject;
-            CharacterModel component = gameObject.GetComponent<CharacterModel>();
-            ItemDisplayRuleSet itemDisplayRuleSet = UnityEngine.Object.Instantiate<ItemDisplayRuleSet>(((Component)Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<ModelLocator>()
-                .modelTransform).GetComponent<CharacterModel>().itemDisplayRuleSet);
+            GameObject model = characterPrefab.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
+            CharacterModel characterModel = model.GetComponent<CharacterModel>();
+            ItemDisplayRuleSet itemDisplayRuleSet = UnityEngine.Object.Instantiate<ItemDisplayRuleSet>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<ModelLocator>()
+                .modelTransform.GetComponent<CharacterModel>().itemDisplayRuleSet);
             // LoadDisplay reads the game's display prefabs by lower-case name, so they are cached
             // from the rule set before its groups are replaced below.
             foreach (ItemDisplayRuleSet.NamedRuleGroup group in itemDisplayRuleSet.namedItemRuleGroups.Concat(itemDisplayRuleSet.namedEquipmentRuleGroups))
@@ -1355,13 +1354,11 @@ namespace Teemo
             BindingFlags bindingAttr = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
             // list is never filled, so the item rule groups become an empty array. Only the two
             // equipment groups in list2 apply.
-            ItemDisplayRuleSet.NamedRuleGroup[] value = list.ToArray();
-            ItemDisplayRuleSet.NamedRuleGroup[] value2 = list2.ToArray();
             // These fields are not public, so they are written by reflection. The rule set is a
             // copy of the loaded CommandoBody asset's, so these writes leave that asset's own.
-            typeof(ItemDisplayRuleSet).GetField("namedItemRuleGroups", bindingAttr).SetValue(itemDisplayRuleSet, value);
-            typeof(ItemDisplayRuleSet).GetField("namedEquipmentRuleGroups", bindingAttr).SetValue(itemDisplayRuleSet, value2);
-            component.itemDisplayRuleSet = itemDisplayRuleSet;
+            typeof(ItemDisplayRuleSet).GetField("namedItemRuleGroups", bindingAttr).SetValue(itemDisplayRuleSet, list.ToArray());
+            typeof(ItemDisplayRuleSet).GetField("namedEquipmentRuleGroups", bindingAttr).SetValue(itemDisplayRuleSet, list2.ToArray());
+            characterModel.itemDisplayRuleSet = itemDisplayRuleSet;
         }
 
         private static GameObject LoadDisplay(string name)
