@@ -67,10 +67,9 @@ namespace Teemo
         public override void FixedUpdate()
         {
             base.FixedUpdate();
-            bool flag = base.fixedAge >= this.duration;
             // Only the authority changes state, so the state machine stays in step across the
             // network.
-            if (flag && base.isAuthority)
+            if (base.fixedAge >= this.duration && base.isAuthority)
             {
                 this.outer.SetNextStateToMain();
             }

@@ -18,10 +18,9 @@ namespace Teemo
         public override void OnEnter()
         {
             base.OnEnter();
-            bool active = NetworkServer.active;
             // Buffs are added only on the server; clients get them through the body's replicated
             // buff state.
-            if (active)
+            if (NetworkServer.active)
             {
                 // Both buffs last five seconds, the same as duration, so they end about when the
                 // state exits.
@@ -30,8 +29,7 @@ namespace Teemo
             }
             AkSoundEngine.PostEvent(Teemo.SprintIn, base.characterBody.gameObject);
 
-            bool flag = base.characterMotor;
-            if (flag)
+            if (base.characterMotor)
             {
                 // Only the vertical speed is replaced, so the hop keeps the current horizontal
                 // momentum.
@@ -46,8 +44,7 @@ namespace Teemo
         public override void FixedUpdate()
         {
             base.FixedUpdate();
-            bool flag = base.fixedAge >= this.duration;
-            if (flag && base.isAuthority)
+            if (base.fixedAge >= this.duration && base.isAuthority)
             {
                 this.outer.SetNextStateToMain();
             }

@@ -56,8 +56,7 @@ namespace Teemo
         public override void FixedUpdate()
         {
             base.FixedUpdate();
-            bool flag = base.fixedAge >= this.duration;
-            if (flag && base.isAuthority)
+            if (base.fixedAge >= this.duration && base.isAuthority)
             {
                 this.outer.SetNextStateToMain();
             }
