@@ -912,10 +912,7 @@ namespace Teemo
             // 0 set on the body.
             skinController.skins = new SkinDef[] { mainSkinDef, cloneSkinDef1, cloneSkinDef2, cloneSkinDef3, cloneSkinDef4, cloneSkinDef5, cloneSkinDef6, cloneSkinDef7, cloneSkinDef8, cloneSkinDef9, cloneSkinDef10, cloneSkinDef11 };
 
-            TeamComponent team = null;
-
-            if (characterPrefab.GetComponent<TeamComponent>() != null) team = characterPrefab.GetComponent<TeamComponent>();
-            else team = characterPrefab.GetComponent<TeamComponent>();
+            TeamComponent team = characterPrefab.GetComponent<TeamComponent>();
 
             team.hideAllyCardDisplay = false;
             team.teamIndex = TeamIndex.None;
