@@ -919,7 +919,7 @@ namespace Teemo
 
             HealthComponent healthComponent = characterPrefab.GetComponent<HealthComponent>();
             // Starting health matches baseMaxHealth.
-            healthComponent.health = 95f;
+            healthComponent.health = bodyComponent.baseMaxHealth;
             healthComponent.shield = 0f;
             healthComponent.barrier = 0f;
             healthComponent.magnetiCharge = 0f;
