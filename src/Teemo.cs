@@ -175,7 +175,6 @@ namespace Teemo
             ProjectileStickOnImpact pis = minePrefab.AddComponent<ProjectileStickOnImpact>();
             RTPCController rtpc = minePrefab.GetComponent<RTPCController>();
             ProjectileDamage pd2 = minePrefab.GetComponent<ProjectileDamage>();
-            ProjectileSphereTargetFinder psptf = minePrefab.GetComponent<ProjectileSphereTargetFinder>();
 
             // Removed so the trap neither deploys to its owner nor spins on spawn.
             Destroy(minePrefab.GetComponent<ProjectileDeployToOwner>());

@@ -105,7 +105,7 @@ namespace RoR2
             Add("prefabs/projectiles/sporegrenadeprojectile", new GameObject("SporeGrenadeProjectile", typeof(NetworkIdentity),
                 typeof(ProjectileController), typeof(ProjectileDamage)));
             Add("prefabs/projectiles/EngiMine", new GameObject("EngiMine", typeof(NetworkIdentity), typeof(ProjectileController),
-                typeof(ProjectileSimple), typeof(RTPCController), typeof(ProjectileDamage), typeof(ProjectileSphereTargetFinder),
+                typeof(ProjectileSimple), typeof(RTPCController), typeof(ProjectileDamage),
                 typeof(ProjectileDeployToOwner), typeof(ApplyTorqueOnStart)));
             foreach (string path in new[] { "Prefabs/GenericFootstepDust", "prefabs/effects/impacteffects/lunarwispminigunimpacthit",
                 "prefabs/effects/impacteffects/hitsparkbandit", "prefabs/effects/tracers/tracerbanditshotgun" })
@@ -646,8 +646,6 @@ namespace RoR2.Projectile
     }
 
     public class ProjectileDeployToOwner : MonoBehaviour { }
-
-    public class ProjectileSphereTargetFinder : MonoBehaviour { }
 
     public class ProjectileGhostController : MonoBehaviour { }
 }
