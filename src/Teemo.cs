@@ -174,7 +174,7 @@ namespace Teemo
             ProjectileSimple minepsimple = minePrefab.GetComponent<ProjectileSimple>();
             ProjectileStickOnImpact pis = minePrefab.AddComponent<ProjectileStickOnImpact>();
             RTPCController rtpc = minePrefab.GetComponent<RTPCController>();
-            ProjectileDamage pd2 = minePrefab.GetComponent<ProjectileDamage>();
+            ProjectileDamage projectileDamage = minePrefab.GetComponent<ProjectileDamage>();
 
             // Removed so the trap neither deploys to its owner nor spins on spawn.
             Destroy(minePrefab.GetComponent<ProjectileDeployToOwner>());
@@ -203,7 +203,7 @@ namespace Teemo
             rtpc.rtpcValue = 10f;
 
             // Damage from the trap slows whatever it hits.
-            pd2.damageType = DamageType.SlowOnHit;
+            projectileDamage.damageType = DamageType.SlowOnHit;
 
             // Both projectiles are registered so the game can spawn them by prefab.
             Projectiles.RegisterProjectile(minePrefab);
